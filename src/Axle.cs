@@ -24,7 +24,7 @@ class Axle {
 	}
 
 	/// <summary>
-	/// Left speed over right speed, e.g. 6 and 4 give 1.5. Both zero gives 1; only-left moving
+	/// Left speed over right speed, e.g. 6 and 4 give 1.5. Both zero gives 1; one alone moving
 	/// gives 0.
 	/// </summary>
 	public float RotationDiff()
@@ -34,7 +34,7 @@ class Axle {
 		float val = 1;
 		if( left == 0 && right > 0 )
 		{
-			val = 1;
+			val = 0;
 		}
 		else if( left > 0 && right == 0 )
 		{

@@ -71,9 +71,7 @@ public class BirdeyeFollowCamera : MonoBehaviour {
 			temp1.x *= m_pos_movement_x;
 			temp1.z *= temp1.z > 0 ? m_pos_movement_z_pos : m_pos_movement_z_neg;
 			temp1 = m_normal_pos + temp1;
-			// Arguments are passed as (target, current), so the smoothed value is fed back as the
-			// goal.
-			m_pos_smoothed = Vector3.SmoothDamp( temp1, m_pos_smoothed, ref m_pos_smoothing_current_velocity, m_pos_speed );
+			m_pos_smoothed = Vector3.SmoothDamp( m_pos_smoothed, temp1, ref m_pos_smoothing_current_velocity, m_pos_speed );
 			m_transf.position = m_pos_smoothed;
 
 			// Speed is clamped to 0..1 of top speed, e.g. 20 of 40 gives 0.5 between 35 and 40
@@ -86,7 +84,7 @@ public class BirdeyeFollowCamera : MonoBehaviour {
 			var dir_to_copter = ( m_follow_target.position - temp2 );
 			// The camera looks only 15% of the way from its neutral aim toward the target.
 			dir_to_copter = temp2 + dir_to_copter.normalized * dir_to_copter.magnitude * m_look_at_movement_amount;
-			m_look_at_smoothed = Vector3.SmoothDamp( dir_to_copter, m_look_at_smoothed, ref m_look_at_smoothing_current_velocity, m_look_at_speed );
+			m_look_at_smoothed = Vector3.SmoothDamp( m_look_at_smoothed, dir_to_copter, ref m_look_at_smoothing_current_velocity, m_look_at_speed );
 			m_transf.LookAt( m_look_at_smoothed );
 		}
 	}

@@ -8,14 +8,14 @@ public class WheelCollision : MonoBehaviour {
 	private ContactPoint[] m_new_contact;
 	private ContactPoint[] m_current_contact;
 
-	private bool m_onContact;
+	private int m_contact_count;
 
 	private void OnCollisionEnter( Collision collision )
 	{
 		m_new_contact = collision.contacts;
 		// Current and new contacts share one array until OnCollisionStay replaces the current one.
 		m_current_contact = m_new_contact;
-		m_onContact = true;
+		m_contact_count++;
 	}
 
 	private void OnCollisionStay( Collision collision )
@@ -25,8 +25,8 @@ public class WheelCollision : MonoBehaviour {
 
 	private void OnCollisionExit( Collision collision )
 	{
-		// Any single exit clears contact, even if other colliders still touch.
-		m_onContact = false;
+		// Contact lasts while any other collider still touches.
+		m_contact_count--;
 	}
 
 	public ContactPoint GetNewContact( int index = 0 )
@@ -42,6 +42,6 @@ public class WheelCollision : MonoBehaviour {
 
 	public bool IsContact()
 	{
-		return m_onContact;
+		return m_contact_count > 0;
 	}
 }

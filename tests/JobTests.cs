@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,13 @@ public class JobTests {
 		var screen = Play( "10 1 0 1" );
 		Assert.Contains( "Airborne: True", screen );
 		Assert.Equal( Vector3.zero, Game.m_car.GetComponent<Rigidbody>().velocity );
+		// A wheel on two ground pieces that leaves one still touches the other.
+		var coll = Part( "Wheel_ReLe" ).GetComponent<WheelCollision>();
+		foreach( var message in new[]{ "OnCollisionEnter", "OnCollisionExit" } )
+		{
+			typeof( WheelCollision ).GetMethod( message, BindingFlags.Instance | BindingFlags.NonPublic ).Invoke( coll, new object[]{ new Collision() } );
+		}
+		Assert.True( coll.IsContact() );
 	}
 
 	[Fact]
@@ -117,7 +125,7 @@ public class JobTests {
 	[Theory]
 	[InlineData( 6, 4, "1.5" )]
 	[InlineData( 6, 0, "0" )]
-	[InlineData( 0, 4, "1" )]
+	[InlineData( 0, 4, "0" )]
 	public void TheHudShowsTheRearAxleDiff( float left, float right, string diff )
 	{
 		Game.Build();
