@@ -122,7 +122,7 @@ public static class Game {
 		Send( started, "LateUpdate" );
 	}
 
-	private static void Send( Component[] targets, string message, params object[] args )
+	public static void Send( Component[] targets, string message, params object[] args )
 	{
 		foreach( var target in targets )
 		{

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -57,10 +56,8 @@ public class JobTests {
 		Assert.Equal( Vector3.zero, Game.m_car.GetComponent<Rigidbody>().velocity );
 		// A wheel on two ground pieces that leaves one still touches the other.
 		var coll = Part( "Wheel_ReLe" ).GetComponent<WheelCollision>();
-		foreach( var message in new[]{ "OnCollisionEnter", "OnCollisionExit" } )
-		{
-			typeof( WheelCollision ).GetMethod( message, BindingFlags.Instance | BindingFlags.NonPublic ).Invoke( coll, new object[]{ new Collision() } );
-		}
+		Game.Send( new[]{ coll }, "OnCollisionEnter", new Collision() );
+		Game.Send( new[]{ coll }, "OnCollisionExit", new Collision() );
 		Assert.True( coll.IsContact() );
 	}
 
