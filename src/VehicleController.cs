@@ -122,12 +122,12 @@ public class VehicleController : MonoBehaviour {
 	private void FixedUpdate()
 	{
 		// Airborne if any single wheel lacks contact, which cuts power, drift and grip.
-		bool airborn = false;
+		bool airborne = false;
 		foreach( var wheel in m_wheels )
 		{
 			if( !wheel.m_coll.IsContact() )
 			{
-				airborn = true;
+				airborne = true;
 			}
 		}
 
@@ -150,7 +150,7 @@ public class VehicleController : MonoBehaviour {
 		float power = 0;
 
 		// POWER
-		if( !airborn )
+		if( !airborne )
 		{
 			// Power falls as the square root of remaining speed, e.g. 10 of 40 gives about 0.87,
 			// and 0 at or above top speed.
@@ -159,7 +159,7 @@ public class VehicleController : MonoBehaviour {
 		}
 
 		float drift = m_steering * 0.5f;
-		if( !airborn )
+		if( !airborne )
 		{
 			// Sideways push 2 units ahead of the origin turns the body, with an equal backward
 			// push as cost.
@@ -167,13 +167,13 @@ public class VehicleController : MonoBehaviour {
 			m_rigidb.AddForce( m_transf.forward * Mathf.Abs( drift ) * -1, ForceMode.VelocityChange );
 		}
 
-		var totalMass = m_rigidb.mass * motion_dir.magnitude;
+		var momentum = m_rigidb.mass * motion_dir.magnitude;
 		// Grip pulls motion toward the heading in proportion to speed, mass and slide.
-		m_grip = totalMass * m_slide * 0.0125f;
-		if( !airborn )
+		m_grip = momentum * m_slide * 0.0125f;
+		if( !airborne )
 		{
 			m_rigidb.AddForce( motion_dir.normalized * m_grip * -1, ForceMode.Acceleration );
-			m_rigidb.AddForce( base.transform.forward * m_grip, ForceMode.Acceleration );
+			m_rigidb.AddForce( m_transf.forward * m_grip, ForceMode.Acceleration );
 		}
 		// Low slide gives high angular drag, up to 4 plus throttle share, so a gripping car
 		// resists spinning.
@@ -188,7 +188,7 @@ public class VehicleController : MonoBehaviour {
 										"\nSlide: " + God.Round( m_slide, 2 ) +
 										"\nSlid2: " + God.Round( slideToDo, 2 ) +
 										"\nGrip: " + God.Round( m_grip, 2 ) +
-										"\nAirborne: " + airborn );
+										"\nAirborne: " + airborne );
 
 		// debug
 		m_debug.DrawLine( m_transf.position, m_transf.position + slipFixedDir * 4, Color.blue, 0 );
