@@ -67,11 +67,11 @@ public class BirdeyeFollowCamera : MonoBehaviour {
 		{
 			// Target offset is scaled per axis, with a different z factor ahead or behind, so the
 			// camera moves only part of the way.
-			Vector3 temp1 = m_follow_target.position - m_normal_look_at;
-			temp1.x *= m_pos_movement_x;
-			temp1.z *= temp1.z > 0 ? m_pos_movement_z_pos : m_pos_movement_z_neg;
-			temp1 = m_normal_pos + temp1;
-			m_pos_smoothed = Vector3.SmoothDamp( m_pos_smoothed, temp1, ref m_pos_smoothing_current_velocity, m_pos_speed );
+			Vector3 pos_target = m_follow_target.position - m_normal_look_at;
+			pos_target.x *= m_pos_movement_x;
+			pos_target.z *= pos_target.z > 0 ? m_pos_movement_z_pos : m_pos_movement_z_neg;
+			pos_target = m_normal_pos + pos_target;
+			m_pos_smoothed = Vector3.SmoothDamp( m_pos_smoothed, pos_target, ref m_pos_smoothing_current_velocity, m_pos_speed );
 			m_transf.position = m_pos_smoothed;
 
 			// Speed is clamped to 0..1 of top speed, e.g. 20 of 40 gives 0.5 between 35 and 40
@@ -80,11 +80,11 @@ public class BirdeyeFollowCamera : MonoBehaviour {
 			m_fov_smoothed = Mathf.SmoothDamp( m_fov_smoothed, fovTarget, ref m_fov_smoothing_current_velocity, m_fov_speed );
 			m_cam.fieldOfView = m_fov_smoothed;
 
-			Vector3 temp2 = m_transf.position + m_normal_forward * m_transf.position.magnitude;
-			var dir_to_copter = ( m_follow_target.position - temp2 );
+			Vector3 neutral_aim = m_transf.position + m_normal_forward * m_transf.position.magnitude;
+			var dir_to_target = ( m_follow_target.position - neutral_aim );
 			// The camera looks only 15% of the way from its neutral aim toward the target.
-			dir_to_copter = temp2 + dir_to_copter.normalized * dir_to_copter.magnitude * m_look_at_movement_amount;
-			m_look_at_smoothed = Vector3.SmoothDamp( m_look_at_smoothed, dir_to_copter, ref m_look_at_smoothing_current_velocity, m_look_at_speed );
+			dir_to_target = neutral_aim + dir_to_target.normalized * dir_to_target.magnitude * m_look_at_movement_amount;
+			m_look_at_smoothed = Vector3.SmoothDamp( m_look_at_smoothed, dir_to_target, ref m_look_at_smoothing_current_velocity, m_look_at_speed );
 			m_transf.LookAt( m_look_at_smoothed );
 		}
 	}
