@@ -10,9 +10,9 @@ class Axle {
 
 	public Wheel[] m_wheels;
 
-	public Axle( Wheel wheelLeft, Wheel WheelRight )
+	public Axle( Wheel wheelLeft, Wheel wheelRight )
 	{
-		m_wheels = new Wheel[]{ wheelLeft, WheelRight };
+		m_wheels = new Wheel[]{ wheelLeft, wheelRight };
 	}
 
 	public void ApplyForce( Vector3 force )

@@ -37,7 +37,7 @@ public class Wheel {
 
 	public Wheel( int pos )
 	{
-		m_pos = (Wheel.Pos)pos;
+		m_pos = (Pos)pos;
 	}
 
 	public void Init( GameObject wheel )
